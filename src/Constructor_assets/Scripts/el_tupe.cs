@@ -1,0 +1,1 @@
+public enum el_tupe{body, wheel, liteweapon, medweapon, specweapon}

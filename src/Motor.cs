@@ -1,0 +1,8 @@
+using System;
+using System.Collections.Generic;
+
+[System.Serializable]
+class Motor
+{
+	public List<MovedKey> keys;
+}
