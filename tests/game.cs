@@ -27,6 +27,11 @@ public class game : IDisposable {
 		return g;
 	}
 
+	// The game started again in the same folder.
+	public void restart (){
+		host.start ();
+	}
+
 	public void run (params string[] commands){
 		foreach (string c in commands) {
 			host.command (c);
@@ -36,6 +41,7 @@ public class game : IDisposable {
 	public GameObject find (string path) => host.find (path);
 	public bool shown (string path) => find (path) != null && find (path).activeInHierarchy;
 	public string text (string path) => find (path).GetComponent<UnityEngine.UI.Text> ().text;
+	public Transform root => find ("root").transform;
 	public constructor cam => find ("orbit/camera").GetComponent<constructor> ();
 	public int exceptions => player_loop.exceptions - exceptions_at_start;
 	public string saves => Path.Combine (dir, "saves1");

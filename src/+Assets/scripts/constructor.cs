@@ -539,6 +539,7 @@ public class constructor : MonoBehaviour {
     }
     public void CloseNewHelps()
     {
+        new_help_window.SetActive(false);
         help_q_winndow.SetActive(false);
         recenter_button.SetActive(true);
         constructor_gui.gameObject.SetActive(true);

@@ -267,6 +267,15 @@ public static class main_scene {
 			"no_money/ok", "no_money/shop", "shop/gold_100", "shop/free_gold", "shop/close" }) {
 			ui ("constructor/" + button);
 		}
+		foreach (string button in new[] { "help_q/yes", "help_q/no", "wats_new/close", "new_helps/close", "mes/ok", "delete_all_q/yes", "delete_all_q/no",
+			"controls/rool", "controls/rool_back", "controls/left", "controls/right", "controls/fun_up", "controls/fun_down", "controls/fire",
+			"controls/next_ball", "controls/reload", "save_gui/Panel/ok", "load_gui/cancel", "menu_window/save", "menu_window/load", "menu_window/users",
+			"menu_window/mail", "menu_window/site", "menu_window/vk", "menu_window/rules", "menu_window/rate", "menu_window/quit", "menu_window/close",
+			"rate_q/yes", "rate_q/no", "build_natif/ok", "build_natif/delete_all", "send_ban_natif/close", "send_ban_natif/remove", "sender_nick/Panel/send",
+			"blocks_count_natif/close", "thanks/close", "config_mode/chose_obj/close", "config_mode/config/add", "config_mode/config/close",
+			"users_mechs/sort_rating", "users_mechs/sort_date", "users_mechs/close", "connect_error/close", "aready_rate/close" }) {
+			ui (button);
+		}
 		text ("help_q/Text", "Do you need help?", 4);
 		text ("wats_new/Text", "What's new", 5);
 		text ("new_helps/create", "", 19);
