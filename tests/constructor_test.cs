@@ -4,21 +4,17 @@ using UnityEngine.UI;
 using Xunit;
 
 public class constructor_test {
-	const string palette = "GUI/constructor/elements/";
+	const string palette = game.palette;
 	const string wood = palette + "woods/buttons/button_example(Clone)";
 	const string gold = palette + "decor/buttons/button_example(Clone)";
 
 	static string[] parts (game g) => g.root.Cast<Transform> ().Select (t => t.name).Where (n => n != "joint").ToArray ();
 
-	static void place (game g, string joint){
-		g.run ("click " + joint, "wait 0.3", "press orbit/camera Create", "wait 0.1");
-	}
-
 	[Fact]
 	public void first_start_fills_the_palette_and_asks_then_a_later_start_loads_the_last_machine (){
 		using (game g = new game ()) {
 			foreach (string category in new[] { "woods", "metall", "moved", "decor", "marbles" }) {
-				Assert.Single (g.find (palette + category + "/buttons").transform.Cast<Transform> ());
+				Assert.Equal (category == "moved" ? 3 : 1, g.find (palette + category + "/buttons").transform.childCount);
 			}
 			Assert.False (g.shown (wood + "/lock"));
 			Assert.True (g.shown (gold + "/lock"));
@@ -27,7 +23,7 @@ public class constructor_test {
 			Assert.True (g.shown ("GUI/help_q"));
 			g.run ("press orbit/camera CloseWatsNew", "press orbit/camera Help_q_No", "wait 1");
 			Assert.False (g.shown ("GUI/wats_new"));
-			place (g, "root/joint#2");
+			g.place ("wood", "root/joint#2");
 			g.run ("press orbit/camera StartGame", "wait 0.1");
 			g.restart ();
 			Assert.False (g.shown ("GUI/wats_new"));
@@ -104,8 +100,8 @@ public class constructor_test {
 	[Fact]
 	public void a_preview_that_overlaps_a_part_turns_red_and_is_not_created (){
 		using (game g = game.constructing ()) {
-			place (g, "root/joint#2");
-			place (g, "root/wood/joint");
+			g.place ("wood", "root/joint#2");
+			g.place ("wood", "root/wood/joint");
 			g.run ("drag 60 0", "click root/joint#2", "wait 0.3");
 			Assert.Equal (Color.red, g.find ("wood_preview(Clone)").GetComponent<Renderer> ().material.color);
 			g.run ("press orbit/camera Create", "wait 0.1");
@@ -130,8 +126,8 @@ public class constructor_test {
 	[Fact]
 	public void erasing_paints_a_part_red_and_removes_it (){
 		using (game g = game.constructing ()) {
-			place (g, "root/joint#1");
-			place (g, "root/joint#2");
+			g.place ("wood", "root/joint#1");
+			g.place ("wood", "root/joint#2");
 			g.run ("press GUI/constructor/destroy ToDestroy");
 			Assert.Equal ("Building", g.text ("GUI/constructor/destroy/Text"));
 			Assert.Equal ("Erase", g.text ("GUI/constructor/build/Text"));
@@ -151,8 +147,8 @@ public class constructor_test {
 	[Fact]
 	public void erasing_all_keeps_the_anchors (){
 		using (game g = game.constructing ()) {
-			place (g, "root/joint#1");
-			place (g, "root/joint#2");
+			g.place ("wood", "root/joint#1");
+			g.place ("wood", "root/joint#2");
 			g.run ("press GUI/constructor/destroy ToDestroy", "press orbit/camera DeleteAllQ");
 			Assert.True (g.shown ("GUI/delete_all_q"));
 			g.run ("press orbit/camera DeleteAllNo");
@@ -177,7 +173,7 @@ public class constructor_test {
 			Assert.Equal (3, orbit.dist.z);
 			g.run ("drag 0 -70", "scroll -100");
 			Assert.Equal (20, orbit.dist.z);
-			place (g, "root/joint#1");
+			g.place ("wood", "root/joint#1");
 			g.run ("press orbit/camera RecenterCamera");
 			Assert.True (g.shown ("GUI/recenter_help"));
 			g.run ("click root/joint#3");

@@ -1,5 +1,6 @@
 // Starts the game as the host does, in a folder of its own, and drives it with the host's commands.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -30,6 +31,18 @@ public class game : IDisposable {
 	// The game started again in the same folder.
 	public void restart (){
 		host.start ();
+	}
+
+	public const string palette = "GUI/constructor/elements/";
+	static readonly Dictionary<string, string> blocks = new Dictionary<string, string> {
+		{ "wood", "woods/buttons/button_example(Clone)" }, { "wheel", "metall/buttons/button_example(Clone)" },
+		{ "piston", "moved/buttons/button_example(Clone)#1" }, { "hinge", "moved/buttons/button_example(Clone)#2" },
+		{ "fan", "moved/buttons/button_example(Clone)#3" }, { "gold", "decor/buttons/button_example(Clone)" },
+	};
+
+	// A block chosen in the palette and set on a joint, as a player does.
+	public void place (string block, string joint){
+		run ("press " + palette + blocks [block] + " OnClick", "click " + joint, "wait 0.3", "press orbit/camera Create", "wait 0.1");
 	}
 
 	public void run (params string[] commands){

@@ -727,7 +727,7 @@ public class constructor : MonoBehaviour {
                     if (hit.collider != null && hit.collider.transform.parent != null && hit.collider.transform.parent.GetComponent<moved_obj>() != null)
                     {
                         state = "config_timing";
-                        temp_obj = hit.collider.gameObject;
+                        temp_obj = hit.collider.transform.parent.gameObject;
                         GetMovedData();
                     }
                 }
@@ -751,7 +751,7 @@ public class constructor : MonoBehaviour {
                             if (hit.collider.transform.parent != null && hit.collider.transform.parent.GetComponent<moved_obj>() != null)
                             {
                                 state = "config_timing";
-                                temp_obj = hit.collider.gameObject;
+                                temp_obj = hit.collider.transform.parent.gameObject;
                                 GetMovedData();
                             }
                         }

@@ -24,6 +24,8 @@ public static class main_scene {
 		new[] { "Piston", "Поршень", "活塞" },
 		new[] { "Gold block", "Золотой блок", "金块" },
 		new[] { "Funnel", "Воронка", "漏斗" },
+		new[] { "Hinge", "Шарнир", "铰链" },
+		new[] { "Fan", "Вентилятор", "风扇" },
 	};
 
 	public static void build(){
@@ -65,10 +67,12 @@ public static class main_scene {
 		constructor c = cam.AddComponent<constructor> ();
 		c.objs = new[] {
 			block ("wood", 0, 0, 0, true),
-			wheel (),
+			motor ("wheel", 1, true, false),
 			piston (),
 			block ("gold", 3, 3, 100, true),
 			block ("funnel", 4, 4, 0, true),
+			motor ("hinge", 5, false, false),
+			motor ("fan", 6, false, true),
 		};
 		c.button_example = palette_button ();
 		c.load_button = load_button_prefab ();
@@ -183,10 +187,12 @@ public static class main_scene {
 		return b;
 	}
 
-	static GameObject wheel (){
-		GameObject b = block ("wheel", 1, 1, 0, false);
+	// A motor turns its owheel on a joint: a wheel with the forward and back controls, a hinge with left and right, a fan with up and down.
+	static GameObject motor (string name, int my_id, bool is_wheel, bool is_fun){
+		GameObject b = block (name, is_wheel ? 1 : 2, my_id, 0, false);
 		conf_joint_rull r = b.AddComponent<conf_joint_rull> ();
-		r.is_wheel = true;
+		r.is_wheel = is_wheel;
+		r.is_fun = is_fun;
 		r.axies = Vector3.forward;
 		GameObject w = thing ("owheel", b.transform, Vector3.zero, Quaternion.identity);
 		w.tag = "wheel";
