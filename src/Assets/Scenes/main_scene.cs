@@ -149,8 +149,8 @@ public static class main_scene {
 		return s;
 	}
 
-	static void joint (Transform parent, Vector3 position, Quaternion rotation){
-		collider (thing ("joint", parent, position, rotation), Vector3.zero, 0.25f);
+	static void joint (Transform parent, Vector3 position, Quaternion rotation, float radius = 0.25f){
+		collider (thing ("joint", parent, position, rotation), Vector3.zero, radius);
 	}
 
 	static void ball (Vector3 position){
@@ -201,9 +201,10 @@ public static class main_scene {
 		return b;
 	}
 
+	// A moved block: a base with its shtock standing on it.
 	static GameObject piston (){
 		GameObject b = block ("piston", 2, 2, 0, false);
-		collider (b, new Vector3 (0, 0, 0.25f), 0.25f);
+		collider (b, new Vector3 (0, 0, 0.5f), 0.45f);
 		moved_obj m = b.AddComponent<moved_obj> ();
 		m.rotation = true;
 		m.keys.Add (new MovedKey { direction = 1, time = 1, value = 45 });
@@ -212,8 +213,8 @@ public static class main_scene {
 		s.AddComponent<ConfigurableJoint> ();
 		s.AddComponent<rb_awake> ();
 		s.AddComponent<Renderer> ();
-		collider (s, new Vector3 (0, 0, 0.75f), 0.25f);
-		joint (s.transform, new Vector3 (0, 0, 1), Quaternion.identity);
+		collider (s, new Vector3 (0, 0.7f, 0.5f), 0.25f);
+		joint (s.transform, new Vector3 (0, 1, 0.5f), Quaternion.Euler (-90, 0, 0), 0.15f);
 		return b;
 	}
 
