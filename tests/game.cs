@@ -14,6 +14,7 @@ public class game : IDisposable {
 	public game (bool later_start = false){
 		Application.persistentDataPath = dir;
 		billing.answer_paid (false);
+		player_loop.quit = false;
 		if (later_start) {
 			PlayerPrefs.SetInt ("v12", 1);
 			PlayerPrefs.SetInt ("first_load", 1);
