@@ -55,6 +55,14 @@ public class game : IDisposable {
 	public GameObject find (string path) => host.find (path);
 	public bool shown (string path) => find (path) != null && find (path).activeInHierarchy;
 	public string text (string path) => find (path).GetComponent<UnityEngine.UI.Text> ().text;
+	public static FirebaseCSharp.Firebase base_of_machines => FirebaseCSharp.Firebase.CreateNew ("constructor-db.example").Child ("UserMechs");
+	public static Dictionary<string, object> read (string path){
+		Dictionary<string, object> value = null;
+		FirebaseCSharp.Firebase node = base_of_machines.Child (path);
+		node.OnFetchSuccess += (sender, snapshot) => value = snapshot.Value<Dictionary<string, object>> ();
+		node.GetValue ();
+		return value;
+	}
 	public Transform root => find ("root").transform;
 	public constructor cam => find ("orbit/camera").GetComponent<constructor> ();
 	public int exceptions => player_loop.exceptions - exceptions_at_start;
@@ -62,5 +70,6 @@ public class game : IDisposable {
 
 	public void Dispose (){
 		Directory.Delete (dir, true);
+		base_of_machines.Delete ();
 	}
 }

@@ -161,6 +161,7 @@ public class fireb : MonoBehaviour {
 
 	public void CloseConnectError()
 	{
+		connect_error_window.SetActive (false);
 	}
 
 
