@@ -118,6 +118,8 @@ public class constructor : MonoBehaviour {
     private GameObject config_timing_window;
     public GameObject config_button;
     private RectTransform config_buttons_root;
+    public GameObject custom_button_prefab;
+    private custom_button temp_custom;
 
     private GameObject delete_all_q;
 
@@ -639,6 +641,61 @@ public class constructor : MonoBehaviour {
         state = "constructor";
         temp_obj = null;
     }
+    public void CustomControl()
+    {
+        game_gui.gameObject.SetActive(true);
+        if (state == "constructor")
+        {
+            temp_custom = Instantiate(custom_button_prefab).GetComponent<custom_button>();
+            temp_custom.transform.SetParent(game_gui);
+            temp_custom.transform.localScale = Vector3.one;
+            state = "custom_chose_obj";
+            if (temp_obj != null)
+            {
+                Destroy(temp_obj);
+                temp_obj = null;
+            }
+        }
+        else if (state == "custom_chose_obj")
+        {
+            temp_custom.SendMessage("RotIndicator");
+            state = "custom_rot";
+        }
+        else if (state == "custom_rot")
+        {
+            temp_custom.SendMessage("CreateEnd");
+            state = "constructor";
+        }
+    }
+    public void CancelCustomControl()
+    {
+        if (state == "custom_chose_obj" || state == "custom_rot")
+        {
+            game_gui.gameObject.SetActive(true);
+            temp_custom.SendMessage("CancelCreate");
+            state = "constructor";
+        }
+    }
+    public void CustomDeleteMode(bool d)
+    {
+        if (state == "constructor")
+        {
+            game_gui.gameObject.SetActive(true);
+            foreach (custom_button a in game_gui.GetComponentsInChildren<custom_button>())
+            {
+                a.SendMessage("DeleteMode", d);
+            }
+            game_gui.gameObject.SetActive(d);
+        }
+    }
+    void CustomChoseObj(GameObject part)
+    {
+        if (part.tag == "wheel" || part.tag == "fire_weapon" || part.name == "turbina")
+        {
+            game_gui.gameObject.SetActive(true);
+            temp_custom.SendMessage(state == "custom_chose_obj" ? "AddObj" : "ChangeRot", part);
+        }
+    }
     void GetMovedData()
     {
         if(state == "config_timing")
@@ -758,6 +815,33 @@ public class constructor : MonoBehaviour {
                     }
                 }
 
+            }
+        }
+        if (state == "custom_chose_obj" || state == "custom_rot")
+        {
+            if (Application.isEditor)
+            {
+                ray = cam.ScreenPointToRay(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 5f));
+                Physics.Raycast(ray, out hit);
+                if (Input.GetMouseButtonDown(0) && !constructor_gui.GetComponent<click_tester>().down && hit.collider != null)
+                {
+                    CustomChoseObj(hit.collider.gameObject);
+                }
+            }
+            else
+            {
+                foreach (Touch touch in Input.touches)
+                {
+                    if (Input.touchCount == 1 && touch.phase == TouchPhase.Began && !constructor_gui.GetComponent<click_tester>().down)
+                    {
+                        ray = cam.ScreenPointToRay(new Vector3(touch.position.x, touch.position.y, 5f));
+                        Physics.Raycast(ray, out hit);
+                        if (hit.collider != null)
+                        {
+                            CustomChoseObj(hit.collider.gameObject);
+                        }
+                    }
+                }
             }
         }
            if (state == "constructor")
@@ -1587,6 +1671,18 @@ public class constructor : MonoBehaviour {
         m.obj_rot_z = obj_rot_z;
         m.chaild_of = chaild_of;
         m.motor = keys;
+        custom_button[] cust = game_gui.GetComponentsInChildren<custom_button>(true);
+        m.custom_buttons_count = cust.Length;
+        m.buttons = new CustomButton[cust.Length];
+        for (int i = 0; i < cust.Length; i++)
+        {
+            m.buttons[i] = new CustomButton();
+            m.buttons[i].objs_indexies = cust[i].objs_indexis;
+            m.buttons[i].directs = cust[i].directs;
+            m.buttons[i].ico = cust[i].ico_index;
+            m.buttons[i].pos_x = cust[i].transform.localPosition.x;
+            m.buttons[i].pos_y = cust[i].transform.localPosition.y;
+        }
         
         BinaryFormatter bf = new BinaryFormatter();
         FileStream @file = File.Create(Application.persistentDataPath + "/saves1/" + car_name + ".gn");
@@ -1670,6 +1766,10 @@ public class constructor : MonoBehaviour {
                 Destroy(root_obj.transform.GetChild(i).gameObject);
             }
         }
+        foreach (custom_button a in game_gui.GetComponentsInChildren<custom_button>(true))
+        {
+            Destroy(a.gameObject);
+        }
 
         if (File.Exists(Application.persistentDataPath + "/saves1/" + file_load + ".gn")|| file_load == "temp")
         {
@@ -1735,6 +1835,18 @@ public class constructor : MonoBehaviour {
 
                 }
 
+            }
+            for (int i = 0; i < m.custom_buttons_count; i++)
+            {
+                custom_button c_b = Instantiate(custom_button_prefab).GetComponent<custom_button>();
+                c_b.transform.SetParent(game_gui);
+                c_b.transform.localScale = Vector3.one;
+                c_b.transform.localPosition = new Vector3(m.buttons[i].pos_x, m.buttons[i].pos_y, 0);
+                c_b.objs_indexis = m.buttons[i].objs_indexies;
+                c_b.directs = m.buttons[i].directs;
+                c_b.ico_index = m.buttons[i].ico;
+                game_gui.gameObject.SetActive(true);
+                c_b.SendMessage("LoadObjects");
             }
         }else
         {

@@ -77,6 +77,7 @@ public static class main_scene {
 		c.button_example = palette_button ();
 		c.load_button = load_button_prefab ();
 		c.config_button = config_button_prefab ();
+		c.custom_button_prefab = custom_button_prefab ();
 		c.erasing_ico = sprite ("erasing");
 		c.building_ico = sprite ("building");
 		c.erase_ico = sprite ("erase");
@@ -363,5 +364,26 @@ public static class main_scene {
 		child (b, "value").gameObject.AddComponent<InputField> ();
 		b.AddComponent<config_value> ();
 		return b;
+	}
+
+	// A control button of the player's own, with the indicators that show each chosen part's direction.
+	static GameObject custom_button_prefab (){
+		GameObject b = prefab_ui ("custom_button");
+		child (b, "ico").gameObject.AddComponent<Image> ();
+		custom_button c_b = b.AddComponent<custom_button> ();
+		c_b.icos = new[] { sprite ("custom_ico") };
+		c_b.rot_dir_ind = indicator ("rot_dir_ind");
+		c_b.force_indic = indicator ("force_indic");
+		c_b.forward_ind = new Texture2D (1, 1) { name = "forward_ind" };
+		c_b.back_ind = new Texture2D (1, 1) { name = "back_ind" };
+		c_b.force_ind_left = new Texture2D (1, 1) { name = "force_ind_left" };
+		c_b.force_ind_right = new Texture2D (1, 1) { name = "force_ind_right" };
+		return b;
+	}
+
+	static GameObject indicator (string name){
+		GameObject i = thing (name, prefabs, Vector3.zero, Quaternion.identity);
+		thing ("ind", i.transform, Vector3.zero, Quaternion.identity).AddComponent<Renderer> ();
+		return i;
 	}
 }
