@@ -271,7 +271,7 @@ public static class main_scene {
 			ui ("constructor/elements/" + category + "/buttons");
 		}
 		text ("constructor/money/Text", "0");
-		foreach (string button in new[] { "play", "rot", "rot_ten", "cos_control", "menu", "config", "true_bay_element/yes", "true_bay_element/no",
+		foreach (string button in new[] { "play", "rot", "rot_ten", "cos_control", "cos_cancel", "cos_delete", "menu", "config", "true_bay_element/yes", "true_bay_element/no",
 			"no_money/ok", "no_money/shop", "shop/gold_100", "shop/free_gold", "shop/close" }) {
 			ui ("constructor/" + button);
 		}
