@@ -92,7 +92,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public byte[] bytes { get; internal set; }
-		public string text => Encoding.UTF8.GetString(bytes);
 	}
 
 	// A TextAsset from the file name.* of the Resources folder beside the program.

@@ -91,7 +91,6 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 		public void SetInteger(string name, int value) => ints[name] = value;
-		public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
 		public void SetTrigger(string name) { }
 	}
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
 		public static int touchCount => 0;
 		public static Touch GetTouch(int index) => touches[index];
 
-		public static bool GetKey(string name) => held.Contains(name);
 		public static bool GetKeyDown(string name) => down.Contains(name);
 		public static bool GetKeyUp(string name) => up.Contains(name);
 		public static bool GetKeyDown(KeyCode key) => GetKeyDown(key.ToString().ToLower());

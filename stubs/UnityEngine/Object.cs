@@ -38,7 +38,6 @@ namespace UnityEngine
 		public Transform transform { get; }
 		public GameObject gameObject => this;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] types)
 		{
 			this.name = name;
@@ -113,7 +112,7 @@ namespace UnityEngine
 		public GameObject gameObject => game_object;
 		public Transform transform => game_object.transform;
 		public override string name { get => game_object.name; set => game_object.name = value; }
-		public string tag { get => game_object.tag; set => game_object.tag = value; }
+		public string tag => game_object.tag;
 		public T GetComponent<T>() => game_object.GetComponent<T>();
 		public T[] GetComponentsInChildren<T>(bool include_inactive = false) => game_object.GetComponentsInChildren<T>(include_inactive);
 		public T GetComponentInChildren<T>() => game_object.GetComponentInChildren<T>();

@@ -17,7 +17,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public Vector3 point, normal;
-		public float distance;
 		public Transform transform => collider?.transform;
 	}
 
@@ -41,7 +40,6 @@ namespace UnityEngine
 				if (t < 0 || t > best) continue;
 				best = t;
 				hit.collider = c;
-				hit.distance = t;
 				hit.point = origin + d * t;
 				hit.normal = (hit.point - c.world_center).normalized;
 			}

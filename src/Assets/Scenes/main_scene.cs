@@ -250,7 +250,7 @@ public static class main_scene {
 
 	static void build_gui (){
 		gui = new GameObject ("GUI", typeof (RectTransform)).transform;
-		gui.tag = "GUI";
+		gui.gameObject.tag = "GUI";
 		windows ("help_q", "recenter_help", "mes", "controls", "save_gui", "load_gui", "mech_load_error", "menu_window", "rate_q", "new_helps", "offer",
 			"delete_all_q", "build_natif", "send_ban_natif", "sender_nick", "blocks_count_natif", "thanks", "wats_new", "config_mode",
 			"users_mechs", "connect_error", "loading_splash", "aready_rate", "sended", "name_already",
