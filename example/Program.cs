@@ -95,6 +95,10 @@ public static class host {
 
 	// As the button's listener would: the handler of that name, with its argument as the handler takes it.
 	public static void press (GameObject target, string handler, string arg){
+		if (handler == "SetActive") {
+			target.SetActive (bool.Parse (arg));
+			return;
+		}
 		if (arg == null) {
 			target.SendMessage (handler);
 			return;

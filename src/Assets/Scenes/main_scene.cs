@@ -281,7 +281,8 @@ public static class main_scene {
 			"menu_window/mail", "menu_window/site", "menu_window/vk", "menu_window/rules", "menu_window/rate", "menu_window/quit", "menu_window/close",
 			"rate_q/yes", "rate_q/no", "build_natif/ok", "build_natif/delete_all", "send_ban_natif/close", "send_ban_natif/remove", "sender_nick/Panel/send",
 			"blocks_count_natif/close", "thanks/close", "config_mode/chose_obj/close", "config_mode/config/add", "config_mode/config/close",
-			"users_mechs/sort_rating", "users_mechs/sort_date", "users_mechs/close", "connect_error/close", "aready_rate/close" }) {
+			"users_mechs/sort_rating", "users_mechs/sort_date", "users_mechs/close", "connect_error/close", "aready_rate/close",
+			"sended/close", "name_already/close", "mech_load_error/close" }) {
 			ui (button);
 		}
 		text ("help_q/Text", "Do you need help?", 4);
