@@ -60,7 +60,8 @@ public static class host {
 			break;
 		case "type":
 			if (target == null || target.GetComponent<InputField> () == null) { Console.WriteLine ("no input field " + w [1]); return; }
-			target.GetComponent<InputField> ().text = line.Trim ().Split (' ', 3).Length > 2 ? line.Trim ().Split (' ', 3) [2] : "";
+			string[] typed = line.Trim ().Split (' ', 3);
+			target.GetComponent<InputField> ().text = typed.Length > 2 ? typed [2] : "";
 			break;
 		case "click":
 			if (target == null) { Console.WriteLine ("no object " + w [1]); return; }

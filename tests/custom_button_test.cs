@@ -5,13 +5,11 @@ using Xunit;
 public class custom_button_test {
 	const string button = "GUI/controls/custom_button(Clone)";
 
-	static float turn (game g, string wheel) => g.find ("root/" + wheel).GetComponent<conf_joint_rull> ().joint.targetRotation.eulerAngles.x;
-
 	// Holds the control for half a second: how far each wheel turned, forward under 180 degrees, back above.
 	static float[] turned_by (game g, string on, string off){
-		float[] before = { turn (g, "wheel"), turn (g, "wheel#2") };
+		float[] before = { g.turn ("wheel"), g.turn ("wheel#2") };
 		g.run (on, "wait 0.5", off, "wait 0.1");
-		return new[] { (turn (g, "wheel") - before [0] + 360) % 360, (turn (g, "wheel#2") - before [1] + 360) % 360 };
+		return new[] { (g.turn ("wheel") - before [0] + 360) % 360, (g.turn ("wheel#2") - before [1] + 360) % 360 };
 	}
 
 	[Fact]
@@ -63,9 +61,9 @@ public class custom_button_test {
 			Assert.Null (g.find (button));
 			Assert.Equal (Color.white, g.find ("root/wheel/owheel").GetComponent<Renderer> ().material.color);
 			g.run ("press orbit/camera StartGame", "wait 0.1");
-			float before = turn (g, "wheel");
+			float before = g.turn ("wheel");
 			g.run ("press orbit/camera Rool true", "wait 0.5", "press orbit/camera Rool false");
-			Assert.NotEqual (before, turn (g, "wheel"));
+			Assert.NotEqual (before, g.turn ("wheel"));
 		}
 	}
 }

@@ -63,6 +63,8 @@ public class game : IDisposable {
 		node.GetValue ();
 		return value;
 	}
+	// How far a motor block's joint is set to turn.
+	public float turn (string block) => find ("root/" + block).GetComponent<conf_joint_rull> ().joint.targetRotation.eulerAngles.x;
 	public Transform root => find ("root").transform;
 	public constructor cam => find ("orbit/camera").GetComponent<constructor> ();
 	public int exceptions => player_loop.exceptions - exceptions_at_start;

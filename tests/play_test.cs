@@ -4,16 +4,14 @@ using UnityEngine;
 using Xunit;
 
 public class play_test {
-	static float turn (game g, string block) => g.find ("root/" + block).GetComponent<conf_joint_rull> ().joint.targetRotation.eulerAngles.x;
-
 	// Holds a control for half a second and tells which motors turned.
 	static string[] turned_by (game g, string on, string off){
 		string[] motors = { "wheel", "hinge", "fan" };
-		float[] before = motors.Select (m => turn (g, m)).ToArray ();
+		float[] before = motors.Select (m => g.turn (m)).ToArray ();
 		g.run (on, "wait 0.5", off);
-		float[] after = motors.Select (m => turn (g, m)).ToArray ();
+		float[] after = motors.Select (m => g.turn (m)).ToArray ();
 		g.run ("wait 0.3");
-		Assert.Equal (after, motors.Select (m => turn (g, m)).ToArray ());
+		Assert.Equal (after, motors.Select (m => g.turn (m)).ToArray ());
 		return motors.Where ((m, i) => before [i] != after [i]).ToArray ();
 	}
 

@@ -79,17 +79,21 @@ namespace UnityEngine
 		internal static void activity_changed(GameObject g, bool was)
 		{
 			if (loading || g.destroyed || g.activeInHierarchy == was) return;
+			if (was) { disable(g); return; }
 			List<MonoBehaviour> all = new List<MonoBehaviour>();
 			tree(g.transform, all);
 			foreach (MonoBehaviour m in all)
-			{
-				if (was) { if (m.awoken && m.enabled && !m.destroyed) call(m, "OnDisable"); }
-				else if (m.gameObject.activeInHierarchy)
+				if (m.gameObject.activeInHierarchy)
 				{
 					if (!m.awoken) wake(m);
 					else if (m.enabled) call(m, "OnEnable");
 				}
-			}
+		}
+		static void disable(GameObject g)
+		{
+			List<MonoBehaviour> all = new List<MonoBehaviour>();
+			tree(g.transform, all);
+			foreach (MonoBehaviour m in all) if (m.awoken && m.enabled && !m.destroyed) call(m, "OnDisable");
 		}
 		static void tree(Transform t, List<MonoBehaviour> all)
 		{
@@ -108,7 +112,7 @@ namespace UnityEngine
 			if (o.destroyed) return;
 			if (o is GameObject g)
 			{
-				if (g.activeInHierarchy) activity_changed_off(g);
+				if (g.activeInHierarchy) disable(g);
 				foreach (Transform t in g.GetComponentsInChildren<Transform>(true))
 				{
 					t.gameObject.destroyed = true;
@@ -126,13 +130,6 @@ namespace UnityEngine
 			}
 			else o.destroyed = true;
 		}
-		static void activity_changed_off(GameObject g)
-		{
-			List<MonoBehaviour> all = new List<MonoBehaviour>();
-			tree(g.transform, all);
-			foreach (MonoBehaviour m in all) if (m.awoken && m.enabled) call(m, "OnDisable");
-		}
-
 		static MethodInfo[] find(Type type, string name)
 		{
 			if (!methods.TryGetValue((type, name), out MethodInfo[] found))
