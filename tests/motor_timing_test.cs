@@ -20,8 +20,10 @@ public class motor_timing_test {
 			Assert.Equal (new[] { "1", "45" }, new[] { row (g, 1, "time"), row (g, 1, "value") });
 			g.run ("type " + rows + "/config_button(Clone)/time 2.5", "press " + rows + "/config_button(Clone) GetTime",
 				"type " + rows + "/config_button(Clone)/value ten", "press " + rows + "/config_button(Clone) GetValue",
-				"press orbit/camera AddNewConfigValue", "type " + rows + "/config_button(Clone)#2/value 30", "press " + rows + "/config_button(Clone)#2 GetValue",
-				"press orbit/camera AddNewConfigValue", "press " + rows + "/config_button(Clone)#3 Remove", "wait 0.1");
+				"press orbit/camera AddNewConfigValue", "type " + rows + "/config_button(Clone)#2/time 2", "press " + rows + "/config_button(Clone)#2 GetTime",
+				"press orbit/camera AddNewConfigValue", "press " + rows + "/config_button(Clone)#2 Remove", "wait 0.1");
+			Assert.Equal ("2", g.text (rows + "/config_button(Clone)#2/number"));
+			g.run ("type " + rows + "/config_button(Clone)#2/value 30", "press " + rows + "/config_button(Clone)#2 GetValue");
 			Assert.Equal (new[] { "2.5:0", "0:30" }, piston.keys.Select (k => k.time + ":" + k.value));
 			Assert.Equal (2, g.find (rows).transform.childCount);
 			g.run ("press orbit/camera CloseConfigMode", "wait 0.1");

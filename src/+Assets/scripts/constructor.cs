@@ -748,6 +748,14 @@ public class constructor : MonoBehaviour {
     {
         moved_obj m_o = temp_obj.GetComponent<moved_obj>();
         m_o.keys.Remove(m_o.keys[index]);
+        foreach (config_value c_v in config_buttons_root.GetComponentsInChildren<config_value>())
+        {
+            if (c_v.number > index)
+            {
+                c_v.number--;
+                c_v.SetValuesAtAwake(c_v.number, m_o.keys[c_v.number].time, m_o.keys[c_v.number].value);
+            }
+        }
     }
     public void GetTimeFromConfig(float t, int index)
     {
