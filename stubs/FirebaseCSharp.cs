@@ -1,9 +1,12 @@
-// Replacement for the FirebaseCSharp client library: the online base is kept in this process, one tree for each address, never dialled.
+// Replacement for the FirebaseCSharp client library: the online base is kept between starts in a file of persistentDataPath, one tree for each address, never dialled.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text.Json;
+using UnityEngine;
 
 namespace FirebaseCSharp
 {
@@ -32,19 +35,28 @@ namespace FirebaseCSharp
 	public class Firebase
 	{
 		static readonly Dictionary<string, Dictionary<string, object>> bases = new Dictionary<string, Dictionary<string, object>>();
-		readonly Dictionary<string, object> root;
+		readonly string host;
 		readonly string[] keys;
+		Dictionary<string, object> root => bases[host];
 		public event Action<Firebase, DataSnapshot> OnFetchSuccess, OnUpdateSuccess, OnPushSuccess;
 		public event Action<Firebase, FirebaseError> OnFetchFailed, OnUpdateFailed, OnPushFailed;
 
-		Firebase(Dictionary<string, object> root, string[] keys) { this.root = root; this.keys = keys; }
+		Firebase(string host, string[] keys) { this.host = host; this.keys = keys; }
 
+		static string file(string host) => Path.Combine(Application.persistentDataPath, host + ".base");
 		public static Firebase CreateNew(string host)
 		{
-			if (!bases.ContainsKey(host)) bases[host] = new Dictionary<string, object>();
-			return new Firebase(bases[host], new string[0]);
+			bases[host] = new Dictionary<string, object>();
+			if (File.Exists(file(host)))
+				using (FileStream f = File.OpenRead(file(host))) bases[host] = (Dictionary<string, object>)new BinaryFormatter().Deserialize(f);
+			return new Firebase(host, new string[0]);
 		}
-		public Firebase Child(string path) => new Firebase(root, keys.Concat(path.Split('/')).ToArray());
+		void save()
+		{
+			Directory.CreateDirectory(Application.persistentDataPath);
+			using (FileStream f = File.Create(file(host))) new BinaryFormatter().Serialize(f, root);
+		}
+		public Firebase Child(string path) => new Firebase(host, keys.Concat(path.Split('/')).ToArray());
 		public static IEnumerator ToCoroutine(Action action) { action(); yield break; }
 		public static IEnumerator ToCoroutine(Action<FirebaseParam> action, FirebaseParam param) { action(param); yield break; }
 
@@ -85,6 +97,7 @@ namespace FirebaseCSharp
 				parent = (Dictionary<string, object>)next;
 			}
 			parent[keys[keys.Length - 1]] = copy(value);
+			save();
 			OnUpdateSuccess?.Invoke(this, new DataSnapshot(copy(value)));
 		}
 
@@ -95,6 +108,7 @@ namespace FirebaseCSharp
 			foreach (string k in keys.Take(keys.Length - 1))
 				if (!(parent is Dictionary<string, object> d) || !d.TryGetValue(k, out parent)) return;
 			(parent as Dictionary<string, object>)?.Remove(keys[keys.Length - 1]);
+			save();
 		}
 
 		// Values as the base gives them back: dictionaries of string to object, whole numbers as long, text as string.

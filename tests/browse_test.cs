@@ -19,18 +19,21 @@ public class browse_test {
 	static string[] listed (game g) => g.find (buttons).transform.Cast<Transform> ().Select (b => b.Find ("name").GetComponent<Text> ().text).ToArray ();
 	static string button (game g, string name) => buttons + "/user_button(Clone)#" + (Array.IndexOf (listed (g), name) + 1);
 
-	static game browsing (){
+	// The game started in a folder of its own, the machines published to its base, the shared machines opened.
+	static game browsing (Action published){
 		game g = game.constructing ();
+		published ();
 		g.run ("press orbit/camera OpemMenu", "press orbit/camera OpenUsersMechs", "wait 4.5");
 		return g;
 	}
 
 	[Fact]
 	public void shared_machines_are_listed_newest_first_ten_a_page_and_sorted (){
-		for (int i = 1; i <= 12; i++) {
-			publish ("m" + i.ToString ("00"), 100 - i, i * 7 % 12, new byte[0]);
-		}
-		using (game g = browsing ()) {
+		using (game g = browsing (() => {
+			for (int i = 1; i <= 12; i++) {
+				publish ("m" + i.ToString ("00"), 100 - i, i * 7 % 12, new byte[0]);
+			}
+		})) {
 			Assert.True (g.shown ("GUI/users_mechs"));
 			Assert.Equal (Enumerable.Range (3, 10).Reverse ().Select (i => "m" + i.ToString ("00")), listed (g));
 			Transform first = g.find (buttons + "/user_button(Clone)").transform;
@@ -69,8 +72,7 @@ public class browse_test {
 			g.run ("press orbit/camera OpemMenu", "press orbit/camera Save false", "type GUI/save_gui/Panel/name tower", "press orbit/camera EnterEnded", "wait 0.1");
 			tower = File.ReadAllBytes (Path.Combine (g.saves, "tower.gn"));
 		}
-		publish ("tower", 1, 3, tower);
-		using (game g = browsing ()) {
+		using (game g = browsing (() => publish ("tower", 1, 3, tower))) {
 			g.run ("press " + button (g, "tower") + " SendLoad", "wait 2.5");
 			Assert.False (g.shown ("GUI/users_mechs"));
 			Assert.Equal (new[] { "wood", "piston" }, g.root.Cast<Transform> ().Select (t => t.name).Where (n => n != "joint"));
@@ -90,9 +92,7 @@ public class browse_test {
 
 	[Fact]
 	public void a_machine_is_rated_once_a_day (){
-		publish ("a", 2, 5, new byte[0]);
-		publish ("b", 1, 5, new byte[0]);
-		using (game g = browsing ()) {
+		using (game g = browsing (() => { publish ("a", 2, 5, new byte[0]); publish ("b", 1, 5, new byte[0]); })) {
 			g.run ("press " + button (g, "a") + "/plus Rating");
 			Assert.Equal (6L, game.read ("Names/a") ["rating"]);
 			Assert.Equal ("6", g.text (button (g, "a") + "/rait"));

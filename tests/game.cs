@@ -72,6 +72,5 @@ public class game : IDisposable {
 
 	public void Dispose (){
 		Directory.Delete (dir, true);
-		base_of_machines.Delete ();
 	}
 }
