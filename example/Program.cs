@@ -60,7 +60,7 @@ public static class host {
 			break;
 		case "type":
 			if (target == null || target.GetComponent<InputField> () == null) { Console.WriteLine ("no input field " + w [1]); return; }
-			string[] typed = line.Trim ().Split (' ', 3);
+			string[] typed = line.Trim ().Split (' ', 3, StringSplitOptions.RemoveEmptyEntries);
 			target.GetComponent<InputField> ().text = typed.Length > 2 ? typed [2] : "";
 			break;
 		case "click":

@@ -111,6 +111,20 @@ public class browse_test {
 			Assert.False (g.shown ("GUI/aready_rate"));
 			Assert.Equal (4L, game.read ("Names/b") ["rating"]);
 			Assert.Equal ("4", g.text (button (g, "b") + "/rait"));
+
+			// Far east of UTC, a rating just after midnight there holds for the rest of that day.
+			string zone = Environment.GetEnvironmentVariable ("TZ");
+			Environment.SetEnvironmentVariable ("TZ", "Etc/GMT-14");
+			TimeZoneInfo.ClearCachedData ();
+			try {
+				PlayerPrefs.SetString ("LastTime", DateTime.Today.ToUniversalTime ().ToBinary ().ToString ());
+				g.restart ();
+				g.run ("press orbit/camera OpemMenu", "press orbit/camera OpenUsersMechs", "wait 4.5", "press " + button (g, "b") + "/minus Rating");
+				Assert.True (g.shown ("GUI/aready_rate"));
+			} finally {
+				Environment.SetEnvironmentVariable ("TZ", zone);
+				TimeZoneInfo.ClearCachedData ();
+			}
 		}
 	}
 }

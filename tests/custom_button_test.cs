@@ -54,6 +54,19 @@ public class custom_button_test {
 	}
 
 	[Fact]
+	public void a_weapon_chosen_before_a_wheel_leaves_the_wheel_its_own_indicator (){
+		using (game g = game.constructing ()) {
+			g.place ("piston", "root/joint#1");
+			g.place ("wheel", "root/joint#3");
+			g.find ("root/piston/shtock").tag = "fire_weapon";
+			g.run ("wait 1", "press orbit/camera CustomControl", "click root/piston/shtock", "click root/wheel/owheel", "press orbit/camera CustomControl", "click root/wheel/owheel");
+			Assert.Equal (new[] { 1, 1 }, g.find (button).GetComponent<custom_button> ().directs);
+			Assert.Equal ("forward_ind", g.find ("rot_dir_ind(Clone)/ind").GetComponent<Renderer> ().material.mainTexture.name);
+			Assert.Equal (0, g.exceptions);
+		}
+	}
+
+	[Fact]
 	public void a_button_in_the_making_is_cancelled (){
 		using (game g = game.constructing ()) {
 			g.place ("wheel", "root/joint#1");

@@ -40,7 +40,7 @@ public class motor_timing_test {
 				g.run ("wait 0.02");
 				highest = System.Math.Max (highest, g.find ("root/piston/shtock").transform.eulerAngles.z);
 			}
-			Assert.InRange (highest, 20f, 30f);
+			Assert.Equal (30, highest, 3);
 			Assert.Equal (0, g.exceptions);
 		}
 	}

@@ -60,6 +60,20 @@ public class saves_test {
 	}
 
 	[Fact]
+	public void a_broken_save_opens_mech_load_error_and_is_let_go (){
+		using (game g = game.constructing ()) {
+			g.place ("wood", "root/joint#1");
+			save (g, "car");
+			string car = Path.Combine (g.saves, "car.gn");
+			File.WriteAllBytes (car, File.ReadAllBytes (car).Take (100).ToArray ());
+			g.run ("press orbit/camera OpemMenu", "press orbit/camera Load", "press " + load_buttons + "/load_button(Clone) SendLoad", "wait 0.5");
+			Assert.True (g.shown ("GUI/mech_load_error"));
+			Assert.Equal (0, g.exceptions);
+			File.Open (car, FileMode.Open).Dispose ();
+		}
+	}
+
+	[Fact]
 	public void a_save_is_removed_and_with_no_saves_mes_opens (){
 		using (game g = game.constructing ()) {
 			g.run ("press orbit/camera OpemMenu", "press orbit/camera Load");

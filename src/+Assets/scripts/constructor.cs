@@ -1731,8 +1731,8 @@ public class constructor : MonoBehaviour {
                 if (file.Extension == ".gn" && Path.GetFileNameWithoutExtension(file.Name)!="temp")
                 {
                     load_temp_button = Instantiate(load_button);
-                    load_temp_button.transform.localScale = new Vector3(1, 1, 1);
                     load_temp_button.transform.SetParent(buttons_scroll);
+                    load_temp_button.transform.localScale = new Vector3(1, 1, 1);
                     load_temp_button.transform.Find("Text").GetComponent<Text>().text = Path.GetFileNameWithoutExtension(file.Name);
                     Texture2D tex = new Texture2D(2, 2);
                     tex.LoadImage(File.ReadAllBytes(Application.persistentDataPath + "/saves1/" + Path.GetFileNameWithoutExtension(file.Name) + ".jpg"));
@@ -1782,6 +1782,7 @@ public class constructor : MonoBehaviour {
         if (File.Exists(Application.persistentDataPath + "/saves1/" + file_load + ".gn")|| file_load == "temp")
         {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new machine_binder();
             machine m = new machine();
             if (File.Exists(Application.persistentDataPath + "/saves1/" + file_load + ".gn"))
             {
@@ -1791,7 +1792,7 @@ public class constructor : MonoBehaviour {
                     m = (machine)bf.Deserialize(file);
                     
                 }
-                catch (System.ArgumentNullException)
+                catch (Exception e) when (e is ArgumentNullException || e is System.Runtime.Serialization.SerializationException)
                 {
                     load_mech_error.SetActive(true);
                     print("error dats");

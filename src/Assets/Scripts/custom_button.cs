@@ -231,6 +231,7 @@ public class custom_button : MonoBehaviour {
 			if (obj.tag == "fire_weapon")
 			{
 				directs [objs.IndexOf (obj)] = 1;
+				indicators.Add (null);
 			}
 		}
 

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
 using UnityEngine;
 
 [System.Serializable]
@@ -17,4 +19,20 @@ class machine
 	public int custom_buttons_count;
 	public CustomButton[] buttons;
 	public Motor[] motor;
+}
+// A save comes from other players too: it reads back as the machine's own types alone.
+class machine_binder : SerializationBinder
+{
+	static readonly Type[] types = { typeof(machine), typeof(Motor), typeof(MovedKey), typeof(CustomButton), typeof(List<MovedKey>) };
+	public override Type BindToType(string assembly_name, string type_name)
+	{
+		foreach (Type t in types)
+		{
+			if (t.FullName == type_name)
+			{
+				return t;
+			}
+		}
+		throw new SerializationException("not a part of a machine: " + type_name);
+	}
 }

@@ -49,7 +49,7 @@ public class moved_obj : MonoBehaviour {
 			}
 
 			print (start_euler);
-			rot_q = Quaternion.Lerp (body.rotation, Quaternion.Euler (0, 0, keys [cur_point].value), keys [cur_point].time*Time.deltaTime);
+			rot_q = Quaternion.Lerp (body.rotation, Quaternion.Euler (0, 0, keys [cur_point].value), Time.deltaTime / keys [cur_point].time);
 			body.MoveRotation (rot_q);
 
 

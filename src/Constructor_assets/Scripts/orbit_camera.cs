@@ -48,7 +48,7 @@ public class orbit_camera : MonoBehaviour {
 	void Update () {		
 
 		if (target != null) {
-			transform.position = Vector3.Lerp (transform.position, target.transform.position, speed);
+			transform.position = Vector3.Lerp (transform.position, target.transform.position, speed * Time.deltaTime);
 			move_dir = (cam.position - prev_pos) / Time.deltaTime;		
 			prev_pos = cam.position;
 			if (Application.isEditor) {
@@ -113,7 +113,7 @@ public class orbit_camera : MonoBehaviour {
 		Collider[] search = Physics.OverlapSphere (last_pos, 5);
 		if (search.Length > 0) {
 			target = search [0].transform;
-		} else {
+		} else if (GameObject.FindGameObjectWithTag ("ball") != null) {
 			target = GameObject.FindGameObjectWithTag ("ball").transform;
 		}
 	}

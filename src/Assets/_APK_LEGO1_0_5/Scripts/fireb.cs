@@ -208,8 +208,8 @@ public class fireb : MonoBehaviour {
 			CheckButtons ();
 		}
 
-		ico_child.OnFetchSuccess -= GetIcoReady;
-		ico_child.OnFetchFailed -= GetIcosError;
+		sender.OnFetchSuccess -= GetIcoReady;
+		sender.OnFetchFailed -= GetIcosError;
 	}
 
 	void GetIcosError(FirebaseCSharp.Firebase sender, FirebaseError err)
@@ -528,7 +528,7 @@ public class fireb : MonoBehaviour {
 				PlayerPrefs.SetString ("LastTime", DateTime.UtcNow.ToBinary().ToString ());
 				rate_child = names_data_base.Child (name + "/rating");
 				Dictionary<string, object> loc_list = apparats_names [name] as Dictionary<string, object>;
-				int rating = Convert.ToInt32 (loc_list ["rating"]);
+				int rating = loc_list.ContainsKey ("rating") ? Convert.ToInt32 (loc_list ["rating"]) : 0;
 				rating++;
 				temp_rate_int = rating;
 				foreach (Transform children in users_mechs_gui.transform.Find("scroll/buttons")) {
@@ -559,7 +559,7 @@ public class fireb : MonoBehaviour {
 				PlayerPrefs.SetString ("LastTime", DateTime.UtcNow.ToBinary().ToString ());
 				rate_child = names_data_base.Child (name + "/rating");
 				Dictionary<string, object> loc_list = apparats_names [name] as Dictionary<string, object>;
-				int rating = Convert.ToInt32 (loc_list ["rating"]);
+				int rating = loc_list.ContainsKey ("rating") ? Convert.ToInt32 (loc_list ["rating"]) : 0;
 				rating--;
 				temp_rate_int = rating;
 				foreach (Transform children in users_mechs_gui.transform.Find("scroll/buttons")) {
@@ -616,7 +616,7 @@ public class fireb : MonoBehaviour {
 			can_rate = true;
 		} else {
 			long tempo_time = Convert.ToInt64 (PlayerPrefs.GetString ("LastTime"));
-			last_time = DateTime.FromBinary (tempo_time);
+			last_time = DateTime.FromBinary (tempo_time).ToLocalTime ();
 			if (last_time.Year < net_time.Year) {
 				can_rate = true;
 			} else {

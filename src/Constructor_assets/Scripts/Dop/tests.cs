@@ -9,7 +9,7 @@ public class tests : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		body = GetComponent<Rigidbody> ();
-		body.centerOfMass = cen.transform.position;
+		body.centerOfMass = transform.InverseTransformPoint (cen.transform.position);
 		joint = GetComponent<ConfigurableJoint> ();
 	}
 	
