@@ -97,7 +97,7 @@ public class constructor : MonoBehaviour {
     private localise local;
 
     private GameObject menu;
-    private GameObject play_button,rot_button,rotten_button,cos_conrol_button,menu_button;
+    private GameObject money_button,rot_button,rotten_button,cos_conrol_button,menu_button;
     private GameObject del_help;
 
     private GameObject firebase_manager;
@@ -225,7 +225,7 @@ public class constructor : MonoBehaviour {
 
 		menu = root_gui.transform.Find("menu_window").gameObject;
 
-		play_button = root_gui.transform.Find("constructor/money").gameObject;
+		money_button = root_gui.transform.Find("constructor/money").gameObject;
 
 		rotten_button = root_gui.transform.Find("constructor/rot_ten").gameObject;
 
@@ -1473,7 +1473,7 @@ public class constructor : MonoBehaviour {
                 temp_obj = null;
             }
             scroll.SetActive(true);
-            play_button.SetActive(true);
+            money_button.SetActive(true);
             rotten_button.SetActive(true);
             rot_button.SetActive(true);
             menu_button.SetActive(true);
@@ -1493,7 +1493,7 @@ public class constructor : MonoBehaviour {
             if (state == "constructor")
             {
                 scroll.SetActive(false);
-                play_button.SetActive(false);
+                money_button.SetActive(false);
                 rotten_button.SetActive(false);
                 rot_button.SetActive(false);
                 menu_button.SetActive(false);
@@ -1736,8 +1736,8 @@ public class constructor : MonoBehaviour {
                     load_temp_button.transform.Find("Text").GetComponent<Text>().text = Path.GetFileNameWithoutExtension(file.Name);
                     Texture2D tex = new Texture2D(2, 2);
                     tex.LoadImage(File.ReadAllBytes(Application.persistentDataPath + "/saves1/" + Path.GetFileNameWithoutExtension(file.Name) + ".jpg"));
-                    Sprite ye = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
-                    load_temp_button.transform.Find("Image").GetComponent<Image>().sprite = ye;
+                    Sprite picture = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+                    load_temp_button.transform.Find("Image").GetComponent<Image>().sprite = picture;
                     load_temp_button.GetComponent<load_button>().target_file = Path.GetFileNameWithoutExtension(file.Name);
                 }
             }
