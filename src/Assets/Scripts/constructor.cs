@@ -1266,8 +1266,7 @@ public class constructor : MonoBehaviour {
     {
         if (state == "constructor")
         {
-            GameObject new_on = objs[0];
-            new_on= objs[index];
+            GameObject new_on = objs[index];
             temp_button_for_bay = butt;
             if(new_on.GetComponent<menu_image>().bayed)
             {
@@ -1348,7 +1347,7 @@ public class constructor : MonoBehaviour {
             if (analit != null)
             {
                 analit.SendMessage("SetCat", "money", SendMessageOptions.DontRequireReceiver);
-                analit.SendMessage("SendEvent", "OpenShop".ToString(), SendMessageOptions.DontRequireReceiver);
+                analit.SendMessage("SendEvent", "OpenShop", SendMessageOptions.DontRequireReceiver);
 
             }
             no_money_window.SetActive(false);
@@ -1693,9 +1692,9 @@ public class constructor : MonoBehaviour {
         }
         
         BinaryFormatter bf = new BinaryFormatter();
-        FileStream @file = File.Create(Application.persistentDataPath + "/saves1/" + car_name + ".gn");
+        FileStream file = File.Create(Application.persistentDataPath + "/saves1/" + car_name + ".gn");
         bf.Serialize(file, m);
-        @file.Close();
+        file.Close();
         if (send_to_base)//отправлять ли в базу
         {
             send_to_base = false;
@@ -1786,7 +1785,7 @@ public class constructor : MonoBehaviour {
             machine m = new machine();
             if (File.Exists(Application.persistentDataPath + "/saves1/" + file_load + ".gn"))
             {
-                FileStream @file = File.Open(Application.persistentDataPath + "/saves1/" + file_load + ".gn", FileMode.Open);
+                FileStream file = File.Open(Application.persistentDataPath + "/saves1/" + file_load + ".gn", FileMode.Open);
                 try
                 {
                     m = (machine)bf.Deserialize(file);
@@ -1798,7 +1797,7 @@ public class constructor : MonoBehaviour {
                     print("error dats");
                 }
                 
-                @file.Close();
+                file.Close();
             }
             else
             {

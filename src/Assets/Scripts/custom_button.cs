@@ -158,7 +158,7 @@ public class custom_button : MonoBehaviour {
 				if (!obj.transform.parent.GetComponent<conf_joint_rull> ().is_linear) {
 					
 
-					indic = Instantiate (rot_dir_ind, obj.transform.position, obj.transform.rotation) as GameObject;
+					indic = Instantiate (rot_dir_ind, obj.transform.position, obj.transform.rotation);
 					indicators.Add (indic);
 					if (obj.transform.parent.GetComponent<conf_joint_rull> ().axies == Vector3.forward) {
 						indic.transform.Find ("ind").rotation = Quaternion.LookRotation (obj.transform.forward);
@@ -208,7 +208,7 @@ public class custom_button : MonoBehaviour {
 					}
 
 				} else {
-					indic = Instantiate (force_indic, obj.transform.position, obj.transform.rotation) as GameObject;
+					indic = Instantiate (force_indic, obj.transform.position, obj.transform.rotation);
 					indicators.Add (indic);
 					indic.transform.Find ("ind").GetComponent<Renderer> ().material.mainTexture = force_ind_right;
 					indic.transform.Find ("ind").localPosition += new Vector3 (0, 0.3f, 0.12f);
@@ -216,14 +216,14 @@ public class custom_button : MonoBehaviour {
 
 				}
 			} else if (obj.name == "turbina") {
-				indic = Instantiate (force_indic, obj.transform.position, obj.transform.rotation) as GameObject;
+				indic = Instantiate (force_indic, obj.transform.position, obj.transform.rotation);
 				indicators.Add (indic);
 				indic.transform.Find ("ind").GetComponent<Renderer> ().material.mainTexture = force_ind_left;
 				if (obj.transform.parent.name!="underwater_motor") {
-					indic.transform.Find ("ind").localPosition += new Vector3 (0, 00, 1f);
+					indic.transform.Find ("ind").localPosition += new Vector3 (0, 0, 1f);
 				} else {
-					indic.transform.Find ("ind").localPosition += new Vector3 (1.78f, 00, 1f);
-					indic.transform.Find ("ind").localEulerAngles = new Vector3 (0, 90, 00);
+					indic.transform.Find ("ind").localPosition += new Vector3 (1.78f, 0, 1f);
+					indic.transform.Find ("ind").localEulerAngles = new Vector3 (0, 90, 0);
 				}
 				directs [objs.IndexOf (obj)] = 1;
 
@@ -257,7 +257,7 @@ public class custom_button : MonoBehaviour {
 					if (all_trans [i].tag == "fire_weapon") {
 						root_objs [o] = all_trans [i].gameObject;
 					}
-					if (all_trans [i].transform.tag == "wheel") {
+					if (all_trans [i].tag == "wheel") {
 						all_trans [i].parent.SendMessage ("custom", true, SendMessageOptions.DontRequireReceiver);
 					}
 					if (all_trans [i].tag == "fire_weapon") {
@@ -370,7 +370,7 @@ public class custom_button : MonoBehaviour {
 				root_objs.Add (obj.transform.parent.gameObject); 
 			}
 			if (obj.tag == "fire_weapon") {
-				root_objs.Add (obj.transform.gameObject); 
+				root_objs.Add (obj); 
 			}
 		}
 		foreach (GameObject ob in objs)

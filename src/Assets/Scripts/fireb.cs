@@ -281,7 +281,7 @@ public class fireb : MonoBehaviour {
 						da = new DateTime (1900, 1, 1).ToBinary ();
 					}
 				} else {
-					UnityEngine.MonoBehaviour.print ("2");
+					print ("2");
 					da = new DateTime (1900, 1, 1).ToBinary ();
 				}
 				try {
